@@ -13,8 +13,14 @@ public static class PModDebug {
 
   public const bool IS_DEBUG = false;
 
+  /// <summary>
+  /// Appends str to filePath, only when IS_DEBUG is true.
+  /// </summary>
   public static void Log(string filePath, string str)
   {
+    if (IS_DEBUG) {
+      File.AppendAllText(filePath, str);
+    }
   }
 
   public static void TempForcedDebugLog(string str)
@@ -44,7 +50,7 @@ public static class PModDebug {
     }
   }
 
-  public static void AppendRecord(string filePath, object[] fields)
+  public static void AppendRecord(string filePath, params object[] fields)
   {
     var strs = new String[fields.Length];
     for (var i = 0; i < fields.Length; i++) {
