@@ -215,8 +215,8 @@ public class PS2KatamariSimulation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads the 16-float block for the index; rows 1 to 3 take three floats each with one skipped,
-	/// and the first row and last column are zeroed.
+	/// Reads the 16-float block for the index; each row takes three floats with one skipped, and the
+	/// last column is zeroed.
 	/// </summary>
 	public void GetPropMatrixFromSimulation(int monoControlIndex, out Matrix4x4 propMatricies)
 	{
@@ -227,12 +227,9 @@ public class PS2KatamariSimulation : MonoBehaviour
 			propMatricies = Matrix4x4.zero;
 			return;
 		}
-		propMatricies.m00 = 0;
-		i++;
-		propMatricies.m01 = 0;
-		i++;
-		propMatricies.m02 = 0;
-		i++;
+		propMatricies.m00 = destination[i++];
+		propMatricies.m01 = destination[i++];
+		propMatricies.m02 = destination[i++];
 		i++;
 		propMatricies.m03 = 0;
 		propMatricies.m10 = destination[i++];
@@ -299,6 +296,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 		{
 			mCollectedProps.Add((int)monoControlIndex);
 			gMan.sMessage((int)monoControlIndex);
+			modHandlers.OnPropCollected(gWork.listProp[monoControlIndex]);
 		}
 	}
 
