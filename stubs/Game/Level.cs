@@ -82,6 +82,8 @@ public class SimulationNativeMethods : MonoBehaviour
     public static Vector3 gravity;
     public static int initMission;
     public static bool drawCollisionMesh;
+    /// <summary>The host's part of a tick: what the physics does to the ball (its size, volume and catch).</summary>
+    public static System.Action physicsStep;
     private static PS2KatamariSimulation simulation;
 
     public void Initialise(PS2KatamariSimulation simulation) { SimulationNativeMethods.simulation = simulation; }
@@ -94,9 +96,10 @@ public class SimulationNativeMethods : MonoBehaviour
 
     public static void SetGameTime(int catchFrame, int remainTime, int freeze, byte changeEffect) { }
 
-    /// <summary>Reports the props collected this tick, as the native callback does.</summary>
+    /// <summary>Runs the host's physics step, then reports the props collected this tick, as the native callback does.</summary>
     public static void Tick(float delta)
     {
+        physicsStep?.Invoke();
         var collected = collectedOnNextTick.ToList();
         collectedOnNextTick.Clear();
         collected.ForEach(simulation.LogPropCollected);
