@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The add-on's entry points, called by the game's own scripts. Each hook's work runs inside
 /// PModDebug.TempExceptionLog, so a fault in the add-on is logged and the game carries on. Missions
@@ -70,9 +68,9 @@ public class PModHandlers : SingletonMonoBehaviour<PModHandlers> {
     });
   }
 
-  public void OnPropCollected(AttachableProp prop)
+  public void OnPropCollected(int monoControlIndex)
   {
-    PModDebug.TempExceptionLog(() => SizeLogger.OnCollectedObject(prop));
+    PModDebug.TempExceptionLog(() => SizeLogger.OnCollectedObject(gWork.listProp[monoControlIndex]));
   }
 
   /// <summary>

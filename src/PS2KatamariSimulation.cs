@@ -296,7 +296,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 		{
 			mCollectedProps.Add((int)monoControlIndex);
 			gMan.sMessage((int)monoControlIndex);
-			modHandlers.OnPropCollected(gWork.listProp[monoControlIndex]);
+			modHandlers.OnPropCollected(monoControlIndex);
 		}
 	}
 
