@@ -50,7 +50,10 @@ class ILSplitsTable {
 
   public void SetVisibility(bool visibility)
   {
-    tableObj.SetActive(visibility);
+    // No table is built for a mission without a saved run.
+    if (tableObj != null) {
+      tableObj.SetActive(visibility);
+    }
   }
 
   /// <summary>

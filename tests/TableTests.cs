@@ -29,6 +29,10 @@ public class TableTests
     public void OneTitledTableShownOnlyOnEarch()
     {
         Host.NewSave();
+        // A manager that has built no table yet, as for a mission with no saved run.
+        var fresh = new GameObject().AddComponent<ILSplitsManager>();
+        fresh.OnOverworldPlanetChange(null, StartsMover.STAR_KIND.EARCH);
+        Drop(fresh);
         Host.gWork.localKingText.texts[StringHelper.GetLevelStringID(Mission)] = "Park";
         var h = SingletonMonoBehaviour<PModHandlers>.Instance;
         var m = Run(1f, 8);
