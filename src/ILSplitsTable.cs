@@ -98,12 +98,12 @@ class ILSplitsTable {
     ROW_HEIGHT = (titleY - scale2) / 30.0f;
     TABLE_START_POS = new Vector3(TITLE_POS.x, TITLE_POS.y - ROW_HEIGHT, TITLE_POS.z);
 
-    // scaleX is an x position, and a third of it is added to titleX. For example, titleX 100 and a
-    // select-text x of 600 give scaleX 540, DELTA at 280 and TIME at 460.
+    // The columns split the width from titleX to scaleX in thirds. For example, titleX 100 and a
+    // select-text x of 600 give scaleX 540, DELTA at about 247 and TIME at about 393.
     COL_XPOS = new Dictionary<TABLE_COLUMN, float> {
       {TABLE_COLUMN.SPLIT_ID, titleX},
-      {TABLE_COLUMN.DELTA, titleX + scaleX * 1.0f / 3.0f},
-      {TABLE_COLUMN.TIME, titleX + scaleX * 2.0f / 3.0f},
+      {TABLE_COLUMN.DELTA, titleX + (scaleX - titleX) * 1.0f / 3.0f},
+      {TABLE_COLUMN.TIME, titleX + (scaleX - titleX) * 2.0f / 3.0f},
     };
 
     titleText.text = gameplay.GetLocalString(StringHelper.GetLevelStringID(gameplay.CurrentMission()));
