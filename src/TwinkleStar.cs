@@ -69,7 +69,7 @@ public class TwinkleStar : MonoBehaviour
 		while( true )
 		{
 			// 瞬く間隔を取得
-			var frame = UnityEngine.Random.Range( this.minFrame , this.maxFrame );
+			var frame = UnityEngine.Random.Range( this.minFrame , this.maxFrame + 1 );
 
 			// ?フレームループさせる
 			for( int i = 0 ; i < frame ; i++ )
@@ -81,7 +81,7 @@ public class TwinkleStar : MonoBehaviour
 			for( int i = 0 ; i < num ; i++ )
 			{
 				// ?％で透明になる
-				if( UnityEngine.Random.Range( 0 , 100 ) < ( 100 - this.wholePercent ) )
+				if( UnityEngine.Random.Range( 0 , 100 ) < this.wholePercent )
 				{
 					Color col = this._array[i].color;
 					// アルファを変える
