@@ -18,8 +18,9 @@ public class UIAlphaChanger : MonoBehaviour
 
 	private void Start ()
 	{
-		// Start and OnEnable both start the loop on the first enable, so two coroutines can run
-		// together at first.
+		// OnEnable has already started the loop on the first enable, so it is restarted here and
+		// only one coroutine runs.
+		StopAllCoroutines();
 		StartCoroutine( ChangeAlpha() );
 	}
 
