@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Rewired.CustomExtensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -119,6 +119,3 @@ public static class DefineEnum
     /// <summary>The prince's animation numbers.</summary>
     public enum OUJI_MOT { }
 }
-
-namespace fastJSON { }
-namespace Rewired.CustomExtensions { }
