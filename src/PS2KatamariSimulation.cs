@@ -67,16 +67,15 @@ public class PS2KatamariSimulation : MonoBehaviour
 		mNativeMethods.Initialise(this);
 		// Native init must run before the buffers are filled in DoTick, and Awake runs before
 		// Start sets gravity.
-		SimulationNativeMethods.Init((int)0, (float)OverrideSize, (int)gWork.playMission);
+		SimulationNativeMethods.Init(0, OverrideSize, (int)gWork.playMission);
 
 		SimulationNativeMethods.SetDrawCollisionMesh(DrawCollisionMesh);
 
-		// Cast to int for allocHGlobal ref
-		int matrixMemSize = Marshal.SizeOf(typeof(Matrix4x4)) * (int)maxPropCount;
+		int matrixMemSize = Marshal.SizeOf(typeof(Matrix4x4)) * maxPropCount;
 		mPropMatriciesRaw = Marshal.AllocHGlobal(matrixMemSize);
 
-		int matMemSize = (int)Marshal.SizeOf(typeof(byte)) * maxPropCount * 3;
-		mPropStatusRaw = Marshal.AllocHGlobal(matMemSize);
+		int statusMemSize = Marshal.SizeOf(typeof(byte)) * maxPropCount * 3;
+		mPropStatusRaw = Marshal.AllocHGlobal(statusMemSize);
 	}
 
 	void OnDisable()
@@ -86,8 +85,8 @@ public class PS2KatamariSimulation : MonoBehaviour
 	void OnDestroy()
 	{
 		// Both buffers come from AllocHGlobal in Awake and must be freed here or they leak.
-		Marshal.FreeHGlobal((nint)mPropStatusRaw);
-		Marshal.FreeHGlobal((nint)mPropMatriciesRaw);
+		Marshal.FreeHGlobal(mPropStatusRaw);
+		Marshal.FreeHGlobal(mPropMatriciesRaw);
 		AttachableProp.mSimulation = null;
 		modHandlers.AfterPhysicsStop();
 	}
@@ -96,7 +95,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 	{
 		// May be called once the mission is over and the prop list is gone.
 		if (gWork.listProp == null) return; // may be called when mission is over - this is not this code's fault
-		var PropMax = (gWork.listProp.Length);
+		var PropMax = gWork.listProp.Length;
 		var isScrollMap = (gWork.u8SwMapChange != (byte)FLAG.OFF);
 
 		gWork.farFadeNum = 0;
@@ -112,10 +111,9 @@ public class PS2KatamariSimulation : MonoBehaviour
 			// Bit 0x01 attached, 0x10 forced display; while the map scrolls, props without bit
 			// 0x08 are forced visible.
 			var propStatus = (int)mPropStatus[propNo * 3];
-			bool isAttached = ((byte)propStatus & 0x01) != 0;
-			bool isForceDto = false;
-			isForceDto = ((byte)propStatus & 0x10) != 0;
-			if (isScrollMap && (byte)(propStatus & 8) == 0)
+			bool isAttached = (propStatus & 0x01) != 0;
+			bool isForceDto = (propStatus & 0x10) != 0;
+			if (isScrollMap && (propStatus & 8) == 0)
 			{
 				prop.isForceDisp = true;
 				isForceDto = true;
@@ -132,7 +130,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 				var tempAlpha = mPropStatus[propNo * 3 + 2];
 				if (tempAlpha != 255)
 				{
-					propAlpha = (float)tempAlpha / 255.0f;
+					propAlpha = tempAlpha / 255.0f;
 					if (propAlpha <= 0.01f)
 					{
 						isForceDto = false;
@@ -203,15 +201,13 @@ public class PS2KatamariSimulation : MonoBehaviour
 			destination = new float[maxPropCount * floatCount];
 		}
 
-		IntPtr ptr = new IntPtr(((IntPtr)mPropMatriciesRaw).ToInt64());
 		// Copies 16 floats per reported prop; a count above maxPropCount would overrun the buffer.
-		Marshal.Copy(ptr, this.destination, 0, floatCount * propCount);
+		Marshal.Copy(mPropMatriciesRaw, this.destination, 0, floatCount * propCount);
 	}
 
 	public void UpdatePropAttachedData(int propCount)
 	{
-		IntPtr ptr2 = new IntPtr(((IntPtr)mPropStatusRaw).ToInt64());
-		Marshal.Copy(ptr2, this.mPropStatus, 0, 3 * propCount);
+		Marshal.Copy(mPropStatusRaw, this.mPropStatus, 0, 3 * propCount);
 	}
 
 	/// <summary>
@@ -250,8 +246,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 
 	public bool IsAttachedToKatamari(int monoControlIndex)
 	{
-		var isAttached = (mPropStatus[monoControlIndex * 3] & 0x01) != 0;
-		return isAttached;
+		return (mPropStatus[monoControlIndex * 3] & 0x01) != 0;
 	}
 
 	public bool IsPropCollectable(int monoControlIndex)
@@ -286,7 +281,7 @@ public class PS2KatamariSimulation : MonoBehaviour
 
 	public float GetPropAlphaRatio(int monoControlIndex)
 	{
-		return (float)mPropStatus[monoControlIndex * 3 + 2] / 255.0f;
+		return mPropStatus[monoControlIndex * 3 + 2] / 255.0f;
 	}
 
 	public void LogPropCollected(int monoControlIndex)
@@ -294,8 +289,8 @@ public class PS2KatamariSimulation : MonoBehaviour
 		// -1 means no prop, so nothing is recorded or announced.
 		if (monoControlIndex != -1)
 		{
-			mCollectedProps.Add((int)monoControlIndex);
-			gMan.sMessage((int)monoControlIndex);
+			mCollectedProps.Add(monoControlIndex);
+			gMan.sMessage(monoControlIndex);
 			modHandlers.OnPropCollected(monoControlIndex);
 		}
 	}
