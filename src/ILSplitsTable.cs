@@ -84,26 +84,26 @@ class ILSplitsTable {
 
     titleText.transform.position = TITLE_POS;
 
-    var pickPlanetString = overworldUI.Find("go_earchUI/GO_moonMode/Text_sentaku")
-                                      .transform.position;
+    var pickPlanetPosition = overworldUI.Find("go_earchUI/GO_moonMode/Text_sentaku")
+                                        .transform.position;
     var titleY = TITLE_POS.y;
     var titleX = TITLE_POS.x;
-    var scale1 = pickPlanetString.x;
-    var scale2 = pickPlanetString.y;
+    var pickPlanetX = pickPlanetPosition.x;
+    var pickPlanetY = pickPlanetPosition.y;
 
     // We start to the left of "Select a planet"
-    var scaleX = titleX + (scale1 - titleX) * 0.88f;
+    var tableEndX = titleX + (pickPlanetX - titleX) * 0.88f;
     // One thirtieth of the vertical gap between the title and the select text. A title at y 500
     // and text at y 200 give rows 10 apart.
-    ROW_HEIGHT = (titleY - scale2) / 30.0f;
+    ROW_HEIGHT = (titleY - pickPlanetY) / 30.0f;
     TABLE_START_POS = new Vector3(TITLE_POS.x, TITLE_POS.y - ROW_HEIGHT, TITLE_POS.z);
 
-    // The columns split the width from titleX to scaleX in thirds. For example, titleX 100 and a
-    // select-text x of 600 give scaleX 540, DELTA at about 247 and TIME at about 393.
+    // The columns split the width from titleX to tableEndX in thirds. For example, titleX 100 and a
+    // select-text x of 600 give tableEndX 540, DELTA at about 247 and TIME at about 393.
     COL_XPOS = new Dictionary<TABLE_COLUMN, float> {
       {TABLE_COLUMN.SPLIT_ID, titleX},
-      {TABLE_COLUMN.DELTA, titleX + (scaleX - titleX) * 1.0f / 3.0f},
-      {TABLE_COLUMN.TIME, titleX + (scaleX - titleX) * 2.0f / 3.0f},
+      {TABLE_COLUMN.DELTA, titleX + (tableEndX - titleX) * 1.0f / 3.0f},
+      {TABLE_COLUMN.TIME, titleX + (tableEndX - titleX) * 2.0f / 3.0f},
     };
 
     titleText.text = gameplay.GetLocalString(StringHelper.GetLevelStringID(gameplay.CurrentMission()));
