@@ -29,7 +29,7 @@ public class ILSplitTimes
     {
         return new ILSplitTimes(
                 (DefineEnum.GAMEINFO_MIS)System.Enum.Parse(typeof(DefineEnum.GAMEINFO_MIS), lines[0]), //mission id
-                lines[1].Split('\t').ToArray<string>(), //split ids
+                lines[1].Split('\t'), //split ids
                 lines[2].Split('\t').Select(GameTime.FromString).ToArray() //split times
         );
     }
@@ -38,8 +38,8 @@ public class ILSplitTimes
     {
         return string.Join("\n", new string[] {
                 mission.ToString(),
-                string.Join("\t", this.splitIds.ToArray<string>()),
-                string.Join("\t", this.times.Select(i =>i.ToString()).ToArray<string>())
+                string.Join("\t", this.splitIds),
+                string.Join("\t", this.times.Select(i =>i.ToString()).ToArray())
         }) + "\n\n";
     }
 

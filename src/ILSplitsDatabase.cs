@@ -22,8 +22,7 @@ class ILSplitsDatabase : SingletonMonoBehaviour<ILSplitsDatabase>,
   public string ToSectionBody()
   {
     var splitSerializations = splits.Select(s => s.ToString()).ToArray();
-    var section = string.Join("\n", splitSerializations);
-    return section;
+    return string.Join("\n", splitSerializations);
   }
 
   /// <summary>

@@ -27,7 +27,7 @@ public static class PModDebug {
   {
     // Opened in append mode, so the file is created if missing and otherwise added to. A relative
     // path resolves against the process working directory.
-    var sw = new System.IO.StreamWriter(DEBUG_LOG_PATH, true);
+    var sw = new StreamWriter(DEBUG_LOG_PATH, true);
     sw.Write(str);
     sw.Close();
   }
@@ -99,7 +99,6 @@ public static class PModDebug {
       objNames.Add(child.name);
       objNames.AddRange(
         ChildObjectNames(child.gameObject)
-          .Cast<string>()
           .Select(str => child.name + "/" + str));
     }
 

@@ -497,11 +497,8 @@ public class UICommon : MonoBehaviour
 		this._image_eternalDialog.gameObject.SetActive( true );
 
 		{
-			var text_normal = this._text_normal;
-			var text_eternal = this._text_eternal;
-
-			text_normal.color = this._color_enable;
-			text_eternal.color = this._color_disable;
+			this._text_normal.color = this._color_enable;
+			this._text_eternal.color = this._color_disable;
 		}
 
 		this._text_content.enabled = false;
