@@ -41,8 +41,8 @@ public class TwinkleStar : MonoBehaviour
 			// Fraction of the stardust maximum collected, e.g. 30 of 120 gives 0.25, so a system
 			// capped at 200 particles keeps 50. A count above the maximum would raise the cap
 			// beyond the authored value.
-			float dustParSide = (float)this._gWork.siGame.u16StarDustCount / (float)GlobalManager.MAX_STAR_DUST;
-			float starCount = dustParSide * main.maxParticles;
+			float dustShare = (float)this._gWork.siGame.u16StarDustCount / GlobalManager.MAX_STAR_DUST;
+			float starCount = dustShare * main.maxParticles;
 			main.maxParticles = (int)starCount;
 
 			StartCoroutine( this.StartTwinkle() );
