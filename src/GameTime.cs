@@ -6,7 +6,7 @@ using System.Linq;
 /// </summary>
 public class GameTime
 {
-  private const int TICKS_PER_SECOND = 30;
+  public const int TICKS_PER_SECOND = 30;
   public int igtFrames;
   public int pauseFrames;
   public int katamariControlFrames;

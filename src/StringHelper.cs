@@ -34,7 +34,7 @@ public static class StringHelper {
   /// </summary>
   public static string ConvertFramesToDelta(int frames)
   {
-    var seconds = Math.Abs(frames) / 30.0;
+    var seconds = Math.Abs(frames) / (double) GameTime.TICKS_PER_SECOND;
     return (frames < 0 ? "-" : "+") + seconds.ToString("0.00", CultureInfo.InvariantCulture);
   }
 
